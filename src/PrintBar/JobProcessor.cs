@@ -6,7 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Threading;
 using Preferences;
-using OBVELIN.PS;
+using AGCT.PS;
 using CoreResources;
 
 namespace JobParser

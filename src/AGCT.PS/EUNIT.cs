@@ -1,0 +1,8 @@
+namespace AGCT.PS
+{
+    public enum EUNIT
+    {
+        INCH,
+        MM
+    }
+}

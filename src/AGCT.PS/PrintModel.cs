@@ -1,0 +1,7 @@
+namespace AGCT.PS
+{
+    public class PrintModel
+    {
+        public WorkingOption _workingOption = new WorkingOption();
+    }
+}

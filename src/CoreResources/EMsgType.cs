@@ -1,0 +1,7 @@
+namespace CoreResources
+{
+    public enum EMsgType
+    {
+        Info
+    }
+}
