@@ -42,6 +42,11 @@ typedef struct Spooler {
     volatile int stop;
 } Spooler;
 
+int GetDocumentParam(const char *file, BppStartDocumentParam3D *param)
+{
+    return read_job_doc_param(file, param);
+}
+
 /* ---- the serialized PrintImage (XmlSerializer output) ---- */
 
 static int xml_value(const char *xml, const char *tag, char *out, size_t size)
