@@ -872,7 +872,21 @@ namespace JobParser
             double imgWidth = srcImg.Width;
             double imgHeight = srcImg.Height;
 
-            return null;
+            //the region is in the image's units, CroppedBitmap takes pixels
+            double sx = srcImg.PixelWidth / imgWidth;
+            double sy = srcImg.PixelHeight / imgHeight;
+            CroppedBitmap cropped = new CroppedBitmap(srcImg, new System.Windows.Int32Rect((int)(xpos * sx), (int)(ypos * sy), (int)(Width * sx), (int)(Height * sy)));
+            PngBitmapEncoder encoder = new PngBitmapEncoder();
+            encoder.Frames.Add(BitmapFrame.Create(cropped));
+            MemoryStream memoryStream = new MemoryStream();
+            encoder.Save(memoryStream);
+            memoryStream.Seek(0, SeekOrigin.Begin);
+
+            BitmapImage bitmapImage = new BitmapImage();
+            bitmapImage.BeginInit();
+            bitmapImage.StreamSource = memoryStream;
+            bitmapImage.EndInit();
+            return bitmapImage;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
