@@ -135,11 +135,11 @@ static void *print_job(void *arg)
     if (h->start_print)
         h->start_print(h->layers * h->passes, h->layers, h->passes);
     uint32_t layer = h->start_layer;
+    uint32_t todo = h->layers > h->start_layer ? h->layers - h->start_layer : 0;
     do {
         usleep(LAYER_PAUSE_US);
         if (h->stop)
             break;
-        uint32_t todo = h->layers > h->start_layer ? h->layers - h->start_layer : 0;
         float progress = todo ? (float)(layer + 1 - h->start_layer) / todo : 1.0f;
         if (h->printing_progress)
             h->printing_progress(progress, (int)layer, layer + 1 >= h->layers);
