@@ -609,8 +609,8 @@ namespace JobParser
                 this.docParam = (BppStartDocumentParam3D)Marshal.PtrToStructure(ptrDocParam, typeof(BppStartDocumentParam3D));
                 byte[] buffer = new byte[528];
                 Marshal.Copy(ptrDocParam, buffer, 0, buffer.Length);
-                Array.Copy(buffer, 16, docParam.Name, 0, 256);
-                Array.Copy(buffer, 16 + 256, docParam.Owner, 0, 256);
+                Array.Copy(buffer, 4, docParam.Name, 0, 256);
+                Array.Copy(buffer, 4 + 256, docParam.Owner, 0, 256);
                 Marshal.FreeHGlobal(ptrDocParam);
             }
             catch(Exception e)
