@@ -53,9 +53,17 @@ namespace JobParserApp
 
             if (args.Length > 0)
             {
-                JobItem job = new JobItem(args[0]);
-                Console.WriteLine("{0}: resolution {1}, {2} pixels, {3}", job.JobShortName, job.Resolution, job.SizePixel, job.GetJobSize(EUNIT.MM));
-                Start(job, JobSourceType.JID_Local, 0);
+                try
+                {
+                    JobItem job = new JobItem(args[0]);
+                    Console.WriteLine("{0}: resolution {1}, {2} pixels, {3}", job.JobShortName, job.Resolution, job.SizePixel, job.GetJobSize(EUNIT.MM));
+                    Start(job, JobSourceType.JID_Local, 0);
+                }
+                catch (Exception e)
+                {
+                    //the monitor still takes the jobs from the RIP
+                    Console.WriteLine("{0} could not be used: {1}", args[0], e.Message);
+                }
             }
             s_processor.StartMonitor(9100u, true);
             app.Run();
