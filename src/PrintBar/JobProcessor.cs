@@ -494,7 +494,7 @@ namespace JobParser
             m_totalpasses = System.Convert.ToInt32(uiLayers);
             m_layer_passes = System.Convert.ToInt32(uiRep);
 
-            SysLog.OutputLogWithTrace(true, string.Format("Total Layers:{0} Total Pass per Layer:{1} Repetitions per Layer: {2}", m_total_layers, m_totalpasses, m_layer_passes));
+            SysLog.OutputLogWithTrace(true, string.Format("Total Layers:{0} Total Passes:{1} Repetitions per Layer: {2}", m_total_layers, m_totalpasses, m_layer_passes));
             OnNotifyStartPrint(uiLayers, uiPassPerLayer, uiRep);
         }
         #endregion

@@ -720,7 +720,7 @@ namespace JobParser
             bool res = false;
             try
             {
-                while(true)
+                for (int tries = 0; tries < 600; tries++)//give up after a minute
                 {
                     try
                     {
