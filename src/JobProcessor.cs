@@ -106,43 +106,43 @@ namespace JobParser
         //下位机查询文档参数
         public event NotifyGetDocParamFromNetworkJobHandler NotifyGetDocParamFromNetworkJob;
 
-        private void OnReadFileNotifyProgress(float percentage, int status)
+        private void OnReadFileNotifyProgress(float percentage, int layer_id)
         {
             if (ReadFileNotifyProgress != null)
             {
-                ReadFileNotifyProgress(this, percentage, status);
+                ReadFileNotifyProgress(this, percentage, layer_id);
             }
         }
 
-        private void OnPrintingNotifyProgress(float percentage, int status)
+        private void OnPrintingNotifyProgress(float percentage, int layer_id)
         {
             if (PrintingNotifyProgress != null)
             {
-                PrintingNotifyProgress(this, percentage, status);
+                PrintingNotifyProgress(this, percentage, layer_id);
             }
         }
 
-        private void OnNotifyStartPrint(uint uiLayers, uint uiPassPerLayer, uint uiRep)
+        private void OnNotifyStartPrint(uint total_passes, uint layers, uint passes_in_layer)
         {
             if (NotifyStartPrint != null)
             {
-                NotifyStartPrint(this, uiLayers, uiPassPerLayer, uiRep);
+                NotifyStartPrint(this, total_passes, layers, passes_in_layer);
             }
         }
 
-        private void OnNotifyCompleted(Object sender)
+        private void OnNotifyCompleted(Object args)
         {
             if (NotifyCompleted != null)
             {
-                NotifyCompleted(this, sender);
+                NotifyCompleted(this, args);
             }
         }
 
-        private void OnNotifyGetDocParamFromNetworkJob(Object sender, uint uiCmd, uint IPAddr, uint uiPrintID)
+        private void OnNotifyGetDocParamFromNetworkJob(Object args, uint start_layer, uint down_layers, uint layer_thickness)
         {
             if (NotifyGetDocParamFromNetworkJob != null)
             {
-                NotifyGetDocParamFromNetworkJob(this, sender, uiCmd, IPAddr, uiPrintID);
+                NotifyGetDocParamFromNetworkJob(this, args, start_layer, down_layers, layer_thickness);
             }
         }
         #endregion
@@ -226,8 +226,8 @@ namespace JobParser
 
             try
             {
-                StartMonitorParam strParam = (StartMonitorParam)param;
-                DataStream.LauchMonitor(s_Monitor_CallBack, s_Monitor_StopJob, strParam.ListenPort, strParam.IsLoopbackAddr);
+                StartMonitorParam monitorParam = (StartMonitorParam)param;
+                DataStream.LauchMonitor(s_Monitor_CallBack, s_Monitor_StopJob, monitorParam.ListenPort, monitorParam.IsLoopbackAddr);
             }
             catch (Exception ex)
             {
@@ -236,7 +236,7 @@ namespace JobParser
             }
         }
 
-        private void HandleMonitorGetDocParam(IntPtr ptr, uint uiCMD, uint IPAddr, uint uiPrintID)
+        private void HandleMonitorGetDocParam(IntPtr ptr, uint start_layer, uint down_layers, uint layer_thickness)
         {
             BppStartDocumentParam3D docParam = (BppStartDocumentParam3D)Marshal.PtrToStructure(ptr, typeof(BppStartDocumentParam3D));
             byte[] byDocbuff = new byte[512];
@@ -260,7 +260,7 @@ namespace JobParser
             docParam.MotionProfileZ = (uint)System.Net.IPAddress.NetworkToHostOrder((int)docParam.MotionProfileZ);
             docParam.PageCount = (uint)System.Net.IPAddress.NetworkToHostOrder((int)docParam.PageCount);
             //调用实际的处理接口
-            OnNotifyGetDocParamFromNetworkJob(docParam, uiCMD, IPAddr, uiPrintID);
+            OnNotifyGetDocParamFromNetworkJob(docParam, start_layer, down_layers, layer_thickness);
         }
 
         private void ShowUDPBppStartDocumentParam3D(BppStartDocumentParam3D param3d)
@@ -467,35 +467,35 @@ namespace JobParser
         #region Private Thread Work Handle
 
         //print parser progress
-        private void ReportFileProgressCallback(float percentage, int status, bool bSingalWait)
+        private void ReportFileProgressCallback(float percentage, int layer_id, bool isCompleted)
         {
-            OnReadFileNotifyProgress(percentage, status);
-            if (bSingalWait)
+            OnReadFileNotifyProgress(percentage, layer_id);
+            if (isCompleted)
             {
                 m_re_start_print_signal.Set();
             }
         }
 
         //print print progress
-        private void ReportPrintingProgressCallback(float percentage, int status, bool bSingleSet)
+        private void ReportPrintingProgressCallback(float percentage, int layer_id, bool isCompleted)
         {
-            if (bSingleSet)
+            if (isCompleted)
             {
                 //printing is done, reset print thread
                 m_Job_Completed.Set();
             }
-            OnPrintingNotifyProgress(percentage, status);
+            OnPrintingNotifyProgress(percentage, layer_id);
         }
 
         //report start print
-        private void StartPrintCallBack(uint uiLayers, uint uiPassPerLayer, uint uiRep)
+        private void StartPrintCallBack(uint total_passes, uint layers, uint passes_in_layer)
         {
-            m_total_layers = System.Convert.ToInt32(uiPassPerLayer);
-            m_totalpasses = System.Convert.ToInt32(uiLayers);
-            m_layer_passes = System.Convert.ToInt32(uiRep);
+            m_total_layers = System.Convert.ToInt32(layers);
+            m_totalpasses = System.Convert.ToInt32(total_passes);
+            m_layer_passes = System.Convert.ToInt32(passes_in_layer);
 
             SysLog.OutputLogWithTrace(true, string.Format("Total Layers:{0} Total Passes:{1} Repetitions per Layer: {2}", m_total_layers, m_totalpasses, m_layer_passes));
-            OnNotifyStartPrint(uiLayers, uiPassPerLayer, uiRep);
+            OnNotifyStartPrint(total_passes, layers, passes_in_layer);
         }
         #endregion
 
