@@ -185,7 +185,6 @@ namespace JobParser
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] GetBytes()
 		{
-			DateTime.FromBinary(DateTime.Now.ToBinary());
 			byte[] array = new byte[this.Size];
 			int value = IPAddress.HostToNetworkOrder((int)this.TimeStamp);
 			uint value2 = (uint)IPAddress.HostToNetworkOrder((int)this.ColorCount);

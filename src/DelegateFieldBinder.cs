@@ -5,9 +5,9 @@ namespace JobParser
     internal class DelegateFieldBinder
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        static internal void BindDelegateFields(int typemdt)
+        static internal void BindDelegateFields(int typeToken)
         {
-            Type delegateType = ManifestModule.ResolveType(0x02000000 + typemdt);
+            Type delegateType = ManifestModule.ResolveType(0x02000000 + typeToken);
             foreach (var field in delegateType.GetFields())
             {
                 var method = (System.Reflection.MethodInfo)ManifestModule.ResolveMethod(field.MetadataToken + 0x06000000);

@@ -100,9 +100,8 @@ namespace JobParser
             {
                 lock(this.previewLock)
                 {
-                    bool b = this.isDoingPreview;
+                    return this.isDoingPreview;
                 }
-                return this.isDoingPreview;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
@@ -180,9 +179,7 @@ namespace JobParser
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                string b = Path.GetFileName(fileName);
-
-                return b;
+                return Path.GetFileName(fileName);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
@@ -199,10 +196,10 @@ namespace JobParser
             {
                 if(this.JobType == JobSourceType.NSP)
                 {
-                    string g = string.Format(@"{0}\.expand\{1}.tif", Path.GetDirectoryName(this.fileName), Path.GetFileNameWithoutExtension(this.fileName));
-                    if(File.Exists(g))
+                    string expandPreview = string.Format(@"{0}\.expand\{1}.tif", Path.GetDirectoryName(this.fileName), Path.GetFileNameWithoutExtension(this.fileName));
+                    if(File.Exists(expandPreview))
                     {
-                        previewName = g;
+                        previewName = expandPreview;
                     }
                 }
                 return previewName;
@@ -321,8 +318,7 @@ namespace JobParser
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                BppStartDocumentParam3D docParam = DocParam;
-                return docParam.PassNumber.ToString();
+                return DocParam.PassNumber.ToString();
             }
         }
 
@@ -383,8 +379,8 @@ namespace JobParser
             this.crop._enabled = false;
             this.crop._xpos = 0.0;
             this.crop._ypos = 0.0;
-            this.crop._width = (double)this.docParam.Width * 1.0 / (double)this.docParam.RipResolutionX;
-            this.crop._height = (double)this.docParam.Length * 1.0 / (double)this.docParam.RipResolutionY;
+            this.crop._width = this.docParam.Width * 1.0 / this.docParam.RipResolutionX;
+            this.crop._height = this.docParam.Length * 1.0 / this.docParam.RipResolutionY;
             this.crop._xfactor = 0.0;
             this.crop._yfactor = 0.0;
             this.crop._wfactor = 1.0;
@@ -445,8 +441,8 @@ namespace JobParser
             this.crop._enabled = false;
             this.crop._xpos = 0.0;
             this.crop._ypos = 0.0;
-            this.crop._width = (double)this.docParam.Width * 1.0 / (double)this.docParam.RipResolutionX;
-            this.crop._height = (double)this.docParam.Length * 1.0 / (double)this.docParam.RipResolutionY;
+            this.crop._width = this.docParam.Width * 1.0 / this.docParam.RipResolutionX;
+            this.crop._height = this.docParam.Length * 1.0 / this.docParam.RipResolutionY;
             this.crop._xfactor = 0.0;
             this.crop._yfactor = 0.0;
             this.crop._wfactor = 1.0;
@@ -690,8 +686,8 @@ namespace JobParser
                     this.crop._enabled = false;
                     this.crop._xpos = 0.0;
                     this.crop._ypos = 0.0;
-                    this.crop._width = (double)this.docParam.Width * 1.0 / (double)this.docParam.RipResolutionX;
-                    this.crop._height = (double)this.docParam.Length * 1.0 / (double)this.docParam.RipResolutionY;
+                    this.crop._width = this.docParam.Width * 1.0 / this.docParam.RipResolutionX;
+                    this.crop._height = this.docParam.Length * 1.0 / this.docParam.RipResolutionY;
                     this.crop._xfactor = 0.0;
                     this.crop._yfactor = 0.0;
                     this.crop._wfactor = 1.0;
@@ -724,8 +720,7 @@ namespace JobParser
                 {
                     try
                     {
-                        FileStream stream = null;
-                        stream = File.OpenRead(path);
+                        FileStream stream = File.OpenRead(path);
                         if(null == stream)
                         {
                             Thread.Sleep(100);
@@ -825,11 +820,11 @@ namespace JobParser
             }
             try 
             {
-                float f = (float)(this.originPreview.Width * this.crop._xfactor);
+                float x = (float)(this.originPreview.Width * this.crop._xfactor);
                 float w = (float)(this.originPreview.Width * this.crop._wfactor);
-                float f2 = (float)(this.originPreview.Height * this.crop._yfactor);
+                float y = (float)(this.originPreview.Height * this.crop._yfactor);
                 float h = (float)(this.originPreview.Height * this.crop._hfactor);
-                this.cropPreview = this.CropImage(this.originPreview, f, f2, w, h);
+                this.cropPreview = this.CropImage(this.originPreview, x, y, w, h);
             }
             catch(Exception e)
             {
