@@ -1,6 +1,5 @@
 using System;
 using System.Net;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 namespace JobParser
@@ -29,7 +28,6 @@ namespace JobParser
 		public uint Length;
 		public uint PageCount;
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static BppStartDocumentParam3D CreateDocParam()
 		{
 			return new BppStartDocumentParam3D
@@ -56,7 +54,6 @@ namespace JobParser
 			};
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public BppStartDocumentParam3D(byte[] buffer)
 		{
 			this.TimeStamp = 0;
@@ -175,14 +172,12 @@ namespace JobParser
 
 		public int Size
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return 580;
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] GetBytes()
 		{
 			byte[] array = new byte[this.Size];
@@ -260,7 +255,6 @@ namespace JobParser
 		public uint Command;
 		public uint ParamSize;
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public BppCommand(byte[] buffer)
 		{
 			this.Magic = 0;
@@ -286,14 +280,12 @@ namespace JobParser
 
 		public int Size
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return 12;
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public byte[] GetBytes()
 		{
 			byte[] array = new byte[this.Size];
@@ -315,12 +307,10 @@ namespace JobParser
 
 		public uint LayerID
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return this.layerId;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				this.layerId = value;
@@ -329,12 +319,10 @@ namespace JobParser
 
 		public int X
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return this.x;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				this.x = value;
@@ -343,12 +331,10 @@ namespace JobParser
 
 		public int Y
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return this.y;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				this.y = value;
@@ -357,19 +343,16 @@ namespace JobParser
 
 		public int Z
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return this.z;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				this.z = value;
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public BppPageParam(byte[] buffer)
 		{
 			if (buffer.Length != 16)
@@ -404,12 +387,10 @@ namespace JobParser
 
 		public uint PassID
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return this.passId;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				this.passId = value;
@@ -418,12 +399,10 @@ namespace JobParser
 
 		public int YSteps
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return this.ySteps;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
 				this.ySteps = value;
@@ -432,7 +411,6 @@ namespace JobParser
 
 		public uint PageWidth
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return this.pageWidth;
@@ -441,14 +419,12 @@ namespace JobParser
 
 		public uint PageLength
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return this.pageLength;
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public BppPassParam(byte[] buffer)
 		{
 			if (buffer.Length != 16)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Diagnostics;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
@@ -17,15 +16,13 @@ namespace JobParser
 {
     public class JobItem : BaseBindingNotify
     {
-        public uint ZDownLayers { [MethodImpl(MethodImplOptions.NoInlining)] get { return zDownLayers; } [MethodImpl(MethodImplOptions.NoInlining)] set { zDownLayers = value; } }
-        public uint LayerThickness { [MethodImpl(MethodImplOptions.NoInlining)] get { return layerThickness; } [MethodImpl(MethodImplOptions.NoInlining)] set { layerThickness = value; } }
-        public int CurrentLayer { [MethodImpl(MethodImplOptions.NoInlining)] get { return currentLayer; } [MethodImpl(MethodImplOptions.NoInlining)] set { currentLayer = value; } }
+        public uint ZDownLayers { get { return zDownLayers; } set { zDownLayers = value; } }
+        public uint LayerThickness { get { return layerThickness; } set { layerThickness = value; } }
+        public int CurrentLayer { get { return currentLayer; } set { currentLayer = value; } }
 
         public int TotalLayers
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return this.totalLayers; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.totalLayers = value;
@@ -33,14 +30,14 @@ namespace JobParser
             }
         }
 
-        public int LayerPasses { [MethodImpl(MethodImplOptions.NoInlining)] get { return layerPasses; } [MethodImpl(MethodImplOptions.NoInlining)] set { layerPasses = value; OnPropertyChanged("LayerPasses"); } }
+        public int LayerPasses { get { return layerPasses; } set { layerPasses = value; OnPropertyChanged("LayerPasses"); } }
 
-        public string SpendTime { [MethodImpl(MethodImplOptions.NoInlining)] get { return spendTime; } [MethodImpl(MethodImplOptions.NoInlining)] set { spendTime = value; OnPropertyChanged("SpendTime"); } }
+        public string SpendTime { get { return spendTime; } set { spendTime = value; OnPropertyChanged("SpendTime"); } }
 
         [DllImport("FlashJetDroplet.dll", EntryPoint = "GenerateThumbnail_For_AGCT_3D_PRT", CallingConvention = CallingConvention.Cdecl)]
         public static extern int GenerateThumbnail_For_AGCT_3D_PRT(string srcPrtFile, string dstThumbnailFilename, ref int thumbnailWidth, IntPtr ptr_height, int num_adjacent_sampling_px, IntPtr progressCallbackfn, int discard_extra_samples, TIFF_COMPRESSION tiff_comp, TIFF_4GLimit tiff_4gb);
 
-        public JobSourceType JobType { [MethodImpl(MethodImplOptions.NoInlining)] get { return jobType; } [MethodImpl(MethodImplOptions.NoInlining)] set { jobType = value; OnPropertyChanged("JobType"); } }
+        public JobSourceType JobType { get { return jobType; } set { jobType = value; OnPropertyChanged("JobType"); } }
         private string fileName;
         private string uuid;
         private string statusString;
@@ -71,19 +68,16 @@ namespace JobParser
         private GetPreviewCompletedHandler getPreviewCompleted;
         public event GetPreviewCompletedHandler GetPreviewCompleted
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
                 this.getPreviewCompleted += value;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
                 this.getPreviewCompleted -= value;
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void OnGetPreviewCompleted(string preview_file, bool bsuccess)
         {
             if(getPreviewCompleted == null)
@@ -95,7 +89,6 @@ namespace JobParser
 
         public bool IsDoingPreview
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 lock(this.previewLock)
@@ -103,7 +96,6 @@ namespace JobParser
                     return this.isDoingPreview;
                 }
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 lock(this.previewLock)
@@ -115,12 +107,10 @@ namespace JobParser
 
         public JobProcessor Processor
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.processor;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.processor = value;
@@ -129,7 +119,6 @@ namespace JobParser
 
         public float ReadProgress
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 lock (this.progressLock)
@@ -137,7 +126,6 @@ namespace JobParser
                     return this.readProgress;
                 }
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 lock (this.progressLock)
@@ -150,7 +138,6 @@ namespace JobParser
 
         public float PrintingProgress
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 lock (this.progressLock)
@@ -158,7 +145,6 @@ namespace JobParser
                     return this.printingProgress;
                 }
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 lock (this.progressLock)
@@ -169,19 +155,17 @@ namespace JobParser
             }
         }
 
-        public string StatusString { [MethodImpl(MethodImplOptions.NoInlining)] get { return statusString; } [MethodImpl(MethodImplOptions.NoInlining)] set { statusString = value; OnPropertyChanged("StatusString"); } }
-        public string PrograssString { [MethodImpl(MethodImplOptions.NoInlining)] get { return progressString; } [MethodImpl(MethodImplOptions.NoInlining)] set { progressString = value; OnPropertyChanged("PrograssString"); } }
+        public string StatusString { get { return statusString; } set { statusString = value; OnPropertyChanged("StatusString"); } }
+        public string PrograssString { get { return progressString; } set { progressString = value; OnPropertyChanged("PrograssString"); } }
         private string progressString;
-        public string FileName { [MethodImpl(MethodImplOptions.NoInlining)] get { return fileName; } [MethodImpl(MethodImplOptions.NoInlining)] set { fileName = value; OnPropertyChanged("FileName"); } }
+        public string FileName { get { return fileName; } set { fileName = value; OnPropertyChanged("FileName"); } }
 
         public string JobShortName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return Path.GetFileName(fileName);
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 OnPropertyChanged("JobShortName");
@@ -191,7 +175,6 @@ namespace JobParser
         private string previewName;
         public string PreviewName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 if(this.JobType == JobSourceType.NSP)
@@ -204,7 +187,6 @@ namespace JobParser
                 }
                 return previewName;
             } 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set 
             {
                 previewName = value;
@@ -214,12 +196,10 @@ namespace JobParser
 
         public JobStatus Status
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return status;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 status = value;
@@ -230,25 +210,24 @@ namespace JobParser
             }
         }
        
-        public string UUID { [MethodImpl(MethodImplOptions.NoInlining)] get { return uuid; } }
+        public string UUID { get { return uuid; } }
         
-        public BppStartDocumentParam3D DocParam { [MethodImpl(MethodImplOptions.NoInlining)] get { return docParam; } }
+        public BppStartDocumentParam3D DocParam { get { return docParam; } }
         
-        public BitmapImage OriginPreview { [MethodImpl(MethodImplOptions.NoInlining)] get { return originPreview; } }
+        public BitmapImage OriginPreview { get { return originPreview; } }
         
-        public BitmapImage DisplayPreview { [MethodImpl(MethodImplOptions.NoInlining)] get { return displayPreview; } }
+        public BitmapImage DisplayPreview { get { return displayPreview; } }
 
-        public BitmapImage CropPreview { [MethodImpl(MethodImplOptions.NoInlining)] get { return cropPreview; } }
+        public BitmapImage CropPreview { get { return cropPreview; } }
 
-        public ImageCollage Collage { [MethodImpl(MethodImplOptions.NoInlining)] get { return collage; } [MethodImpl(MethodImplOptions.NoInlining)] set { collage = value; } }
+        public ImageCollage Collage { get { return collage; } set { collage = value; } }
 
-        public ImageCrop Crop { [MethodImpl(MethodImplOptions.NoInlining)] get { return crop; } [MethodImpl(MethodImplOptions.NoInlining)] set { crop = value; UpdateCropFactors(); } }
+        public ImageCrop Crop { get { return crop; } set { crop = value; UpdateCropFactors(); } }
         
-        public uint TotalPasses { [MethodImpl(MethodImplOptions.NoInlining)] get { return totalPasses; } [MethodImpl(MethodImplOptions.NoInlining)] set { totalPasses = value; OnPropertyChanged("TotalPasses"); } }
+        public uint TotalPasses { get { return totalPasses; } set { totalPasses = value; OnPropertyChanged("TotalPasses"); } }
 
         public string Resolution
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 string s = StringTable.LoadString("UNKNOWN");
@@ -266,7 +245,6 @@ namespace JobParser
 
         public string Bpp
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 string s = StringTable.LoadString("UNKNOWN");
@@ -283,7 +261,6 @@ namespace JobParser
 
         public string ColorMode
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 string s = StringTable.LoadString("UNKNOWN");
@@ -301,7 +278,6 @@ namespace JobParser
 
         public string Direction
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 string s = StringTable.LoadString("BI_DIRECTION");
@@ -315,7 +291,6 @@ namespace JobParser
 
         public string Passes
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return DocParam.PassNumber.ToString();
@@ -324,7 +299,6 @@ namespace JobParser
 
         public string SizePixel
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return string.Format("{0}x{1}", DocParam.Width, DocParam.Length);
@@ -333,7 +307,6 @@ namespace JobParser
 
         public string ColorCount
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return string.Format("{0}{1}", colorCount, StringTable.LoadString("_COLORS"));
@@ -343,7 +316,6 @@ namespace JobParser
         private int colorCount;
         private int elapsedSeconds;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public JobItem(string file)
         {
             this.fileName = "";
@@ -397,7 +369,6 @@ namespace JobParser
 			this.GetJobStatus();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
         public JobItem(BppStartDocumentParam3D docParam)
         {
             this.fileName = "";
@@ -459,7 +430,6 @@ namespace JobParser
             this.GetJobStatus();
         }
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public JobItem(string file, string uuid, ImageCrop crop, ImageCollage collage)
 		{
 
@@ -498,7 +468,6 @@ namespace JobParser
 			this.GetJobStatus();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
         private void UpdateCropFactors()
         {
             if(null == crop)
@@ -515,7 +484,6 @@ namespace JobParser
             this.crop._hfactor = this.crop._height * this.DocParam.RipResolutionY / this.DocParam.Length;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool GetJobSize(AGCT.PS.EUNIT unit, ref double dst_width, ref double dst_length)
         {
             bool rslt = true;
@@ -535,7 +503,6 @@ namespace JobParser
             return rslt;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetJobSize(AGCT.PS.EUNIT unit)
         {
             double width = this.docParam.Width * 1.0 / this.docParam.RipResolutionX;
@@ -571,13 +538,11 @@ namespace JobParser
             return string.Format(StringTable.LoadString("JOB_STRING_3"), cw.ToString("F3"), ch.ToString("F3"), unitName);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void UpdateProgressString()
         {
             PrograssString = string.Format("{0}{1}%  {2}{3}%", readDoneText, (this.readProgress * 100).ToString("F1"), printDoneText, (this.printingProgress * 100).ToString("F1"));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Initialize(string file)
         {
             bool res = true;
@@ -618,7 +583,6 @@ namespace JobParser
             return res;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool CheckFile(string file)
         {
             bool res = true;
@@ -653,7 +617,6 @@ namespace JobParser
             return res;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool InitializeNoErrorPrompt()
         {
             bool res = true;
@@ -710,7 +673,6 @@ namespace JobParser
             return res;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool WaitForFileReadable(string path)
         {
             bool res = false;
@@ -745,14 +707,12 @@ namespace JobParser
             return res;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetPreviewFullName()
         {
             string filePath = Path.GetDirectoryName(fileName);
             return filePath + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(fileName) + @".jpg";
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool NeedGeneratePreview()
         {
             if(JobType == JobSourceType.AGCTPRT)
@@ -766,7 +726,6 @@ namespace JobParser
             return true;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool GetPreview()
         {
             bool res = true;
@@ -793,7 +752,6 @@ namespace JobParser
             return res;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private BitmapImage LoadBitmap(string file)
         {
             BitmapImage bitmapImage = new BitmapImage();
@@ -811,7 +769,6 @@ namespace JobParser
             return bitmapImage;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void GetCropPreview()
         {
             if (null == this.originPreview)
@@ -832,7 +789,6 @@ namespace JobParser
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool GetDisplayPreview()
         {
             bool rslt = true;
@@ -861,7 +817,6 @@ namespace JobParser
             return rslt;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public BitmapImage CropImage(BitmapImage srcImg, float xpos, float ypos, float Width, float Height)
         {
             double imgWidth = srcImg.Width;
@@ -884,7 +839,6 @@ namespace JobParser
             return bitmapImage;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void StartTimer()
         {
             if(null == spendTimer)
@@ -896,7 +850,6 @@ namespace JobParser
             spendTimer.Start();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void StopSpendTimer()
         {
             if(null == spendTimer)
@@ -908,7 +861,6 @@ namespace JobParser
             spendTimer = null;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnSpendTimerElapsed(object sender, ElapsedEventArgs e)
         {
             elapsedSeconds += 1;
@@ -918,7 +870,6 @@ namespace JobParser
             this.SpendTime = string.Format("{0:D4}:{1:D2}:{2:D2}", hours, minutes, seconds);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void GetJobStatus()
         {
             switch (status)
